@@ -1,0 +1,121 @@
+using System;
+using System.IO;
+using System.Threading;
+
+namespace H
+{
+    /// <summary>
+    /// 文件写操作
+    /// </summary>
+    public class WriteFile : IDisposable
+    {
+        AutoResetEvent _are;
+        long _s_count;
+
+        /// <summary>
+        /// 初始值
+        /// </summary>
+        public WriteFile() 
+        {
+            // The event starts signalled, so End returns at once when nothing has been written.
+            _are = new AutoResetEvent(true);
+            _s_count = 0;
+        }
+
+        /// <summary>
+        /// 开启一个文件写线程,文件名以当前时间命名.
+        /// </summary>
+        /// <param name="content"></param>
+        public void BeginWrite(string content)
+        {
+
+            string path = DirectoryUtil.GetCurrentDomainDirectory();
+            path = string.Format("{0}\\{1}_{2}.txt", path, DateTime.Now.ToString("yyyy-MM-dd_hh.mm.ss.fff"), Guid.NewGuid().ToString());
+            BeginWrite(path, content);
+        }
+
+        /// <summary>
+        /// 追加写指定文件
+        /// </summary>
+        /// <param name="content">写入的内容</param>
+        /// <param name="path">文件路径</param>
+        public void BeginWrite(string path, string content)
+        {
+            // The count is raised before the thread starts so End cannot see zero while a write is
+            // still pending.
+            Interlocked.Increment(ref _s_count);
+            Thread th = new Thread(new ParameterizedThreadStart(delegate(object obj)
+            {
+                MyAction action = new MyAction(()=> { CreateDirectory(path); File.AppendAllText(path, content); });
+                action.BeginInvoke(new AsyncCallback(WriteFileDone), Thread.CurrentThread);
+            })) { Name = path, IsBackground = true };;
+            // Cleared for every new write; only the completion that brings the count back to zero
+            // sets it again.
+            _are.Reset();
+            th.Start();
+        }
+
+        /// <summary>
+        /// 创建目录
+        /// </summary>
+        /// <param name="filePath"></param>
+        private void CreateDirectory(string filePath) 
+        {
+            if (string.IsNullOrEmpty(filePath))
+            {
+                return;
+            }
+            int i = filePath.LastIndexOf('\\');
+            if (i == -1)
+            {
+                return;
+            }
+            string dirPath = filePath.Substring(0, i);
+            if (!Directory.Exists(dirPath))
+            {
+                Directory.CreateDirectory(dirPath);
+            }
+        }
+
+        /// <summary>
+        /// 文件写完成
+        /// </summary>
+        /// <param name="r"></param>
+        private void WriteFileDone(IAsyncResult r) 
+        {
+            // The async state is the thread that started the write, passed in from BeginWrite.
+            Thread th = r.AsyncState as Thread;
+            if (th == null)
+            {
+                return;
+            }
+            th.Abort();
+            Interlocked.Decrement(ref _s_count);
+            // Only the completion that brings the count to 0 releases End.
+            if (Interlocked.Read(ref _s_count) == 0)
+            {
+                _are.Set();
+            }
+        }
+
+        /// <summary>
+        /// 结束
+        /// </summary>
+        public void End() 
+        {
+            if (_are == null)
+            {
+                return;
+            }
+            _are.WaitOne();
+        }
+
+        public void Dispose()
+        {
+            if (_are != null)
+            {
+                _are.Close();
+            }
+        }
+    }
+}
