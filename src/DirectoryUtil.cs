@@ -11,11 +11,11 @@ namespace H
         /// <returns></returns>
         public static string GetCurrentDomainDirectory()
         {
-            // When the working directory plus a backslash differs from the base directory, the
-            // path is taken to be one level above a "Bin" folder and "Bin\" is appended. The
-            // result always ends with a backslash.
+            // When the working directory plus a directory separator differs from the base
+            // directory, the path is taken to be one level above a "Bin" folder and "Bin\" is
+            // appended.
             string path = AppDomain.CurrentDomain.BaseDirectory;
-            if (Environment.CurrentDirectory + "\\" != path)
+            if (Environment.CurrentDirectory + Path.DirectorySeparatorChar != path)
             {
                 path += "Bin\\";
             }

@@ -65,7 +65,7 @@ namespace H
             {
                 return;
             }
-            int i = filePath.LastIndexOf('\\');
+            int i = filePath.LastIndexOfAny(new char[] { '\\', Path.DirectorySeparatorChar });
             if (i == -1)
             {
                 return;
