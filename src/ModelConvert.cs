@@ -26,7 +26,7 @@ namespace H
             // value is null. This requires T to have a public parameterless constructor.
             T initialObjects = Activator.CreateInstance<T>();
             Type type = typeof(T);
-            foreach (PropertyInfo item in type.GetProperties(BindingFlags.SetProperty))
+            foreach (PropertyInfo item in type.GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.SetProperty))
             {
                 string propertyName = item.Name;
                 object reValue = type.GetProperty(propertyName).GetValue(objects, null);
