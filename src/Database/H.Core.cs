@@ -120,19 +120,15 @@ namespace H.Database
                     maxRecords = allRow - 1;
                 if (startRecords < 0)
                     startRecords = 0;
-                // A start beyond the end is pulled back to the end, which leaves no pages because
-                // the loop needs loop < maxRecords.
-                if (startRecords > maxRecords)
-                    startRecords = maxRecords;
 
                 DataSet result = new DataSet();
 
                 int loop;
                 int index;
-                // Both the page loop and the row loop stop before maxRecords, so the row at that
-                // index is never copied. With 10 rows, length 4, start 0 and end 9, the pages hold
-                // rows 0-3, 4-7 and 8; row 9 is left out.
-                for (loop = startRecords, index = 0; loop < maxRecords; loop += recordsLong, index++)
+                // maxRecords is the last row index and is included. With 10 rows, length 4, start 0
+                // and end 9, the pages hold rows 0-3, 4-7 and 8-9; a start past the end gives no
+                // page.
+                for (loop = startRecords, index = 0; loop <= maxRecords; loop += recordsLong, index++)
                 {
                     DataTable newTable = new DataTable();
                     newTable = baseTable.Clone();
@@ -140,7 +136,7 @@ namespace H.Database
                     // by these names.
                     newTable.TableName = "Table" + index.ToString();
                     int i;
-                    for (i = 0; i < recordsLong && (loop + i) < maxRecords; i++)
+                    for (i = 0; i < recordsLong && (loop + i) <= maxRecords; i++)
                     {
                         newTable.Rows.Add(inputDataTable.Rows[loop + i].ItemArray);
                     }
