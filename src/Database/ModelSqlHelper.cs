@@ -35,7 +35,7 @@ namespace H.Database
         /// <returns></returns>
         public static SqlParameter[] GetParameters(object parametersNameAndValue)
         {
-            return ModelConvert.GetParameters(parametersNameAndValue);
+            return ModelConvert.GetParameters(parametersNameAndValue) ?? new SqlParameter[0];
         }
         #region 获取IsExistsSql
         /// <summary>
