@@ -21,7 +21,7 @@ namespace H.Tests
             Assert.Equal(new object[] { 1, null }, ArrayHelper.RegulateObjectArrayLeng(new object[] { 1 }, 2));
             Assert.Equal(new object[] { 1, "x" }, ArrayHelper.RegulateObjectArrayLeng(new object[] { 1 }, 2, "x"));
             Assert.Equal(new[] { 'a', 'z' }, ArrayHelper.RegulateArrayLeng(new[] { 'a' }, 2, 'z'));
-            Assert.Equal(new[] { "a", null }, ArrayHelper.RegulateArrayLeng<string>(new[] { "a", "b", "c" }.Take(1).ToArray(), 2));
+            Assert.Equal(new[] { "a", null }, ArrayHelper.RegulateArrayLeng<string>(new[] { "a" }, 2));
         }
 
         [Fact]

@@ -67,13 +67,13 @@ namespace H.Tests
             Assert.Equal(new[] { 1, 2, 3, 4 }, Values(toFive.Tables[0]));
             Assert.Equal(new[] { 5 }, Values(toFive.Tables[1]));
             Assert.Equal(new[] { 9 }, Values(DataSetManager.PartitionDataTable(Numbers(10), 4, 9).Tables[0]));
-            Assert.Equal(0, DataSetManager.PartitionDataTable(Numbers(10), 4, 10).Tables.Count);
+            Assert.Empty(DataSetManager.PartitionDataTable(Numbers(10), 4, 10).Tables);
         }
 
         [Fact]
         public void PartitionDataTableByLengthOfAnEmptyTableOrZeroLength()
         {
-            Assert.Equal(0, DataSetManager.PartitionDataTable(Numbers(0), 4).Tables.Count);
+            Assert.Empty(DataSetManager.PartitionDataTable(Numbers(0), 4).Tables);
             Assert.Throws<Exception>(() => DataSetManager.PartitionDataTable(Numbers(3), 0));
         }
 
