@@ -184,7 +184,8 @@ namespace H
             System.Xml.XmlDocument xmlDocument = new XmlDocument();
             DataTable tbResult = new DataTable(nodeName);
             bool isCreated = false;
-            while (reader.Read())
+            // ReadNode leaves the reader on the node after the element, so only the other branch reads on.
+            while (!reader.EOF)
             {
                 if (reader.HasAttributes)
                 {
@@ -224,6 +225,10 @@ namespace H
                         }
                         tbResult.Rows.Add(row);
                     }
+                }
+                else
+                {
+                    reader.Read();
                 }
             }
             if (reader.ReadState != System.Xml.ReadState.Closed)

@@ -58,6 +58,15 @@ namespace H.Tests
         }
 
         [Fact]
+        public void GetAttrbuteValueTableReadsSiblingsWrittenSideBySide()
+        {
+            File.WriteAllText(_path, "<configuration><add Key=\"db\" value=\"main\"/><add Key=\"Log\" value=\"on\"/></configuration>");
+            DataTable table = new ConfigAccess(_path).GetAttrbuteValueTable("add");
+            Assert.Equal(2, table.Rows.Count);
+            Assert.Equal(new object[] { "Log", "on" }, table.Rows[1].ItemArray);
+        }
+
+        [Fact]
         public void GetValueAndGetValuesReadTheElementText()
         {
             Assert.Equal("textB", _config.GetValue("add", "Key", "b"));
