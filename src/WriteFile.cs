@@ -46,7 +46,7 @@ namespace H
             Interlocked.Increment(ref _s_count);
             Thread th = new Thread(new ParameterizedThreadStart(delegate(object obj)
             {
-                MyAction action = new MyAction(()=> { CreateDirectory(path); File.AppendAllText(path, content); });
+                MyAction action = new MyAction(()=> { lock (_are) { CreateDirectory(path); File.AppendAllText(path, content); } });
                 action.BeginInvoke(new AsyncCallback(WriteFileDone), Thread.CurrentThread);
             })) { Name = path, IsBackground = true };;
             // Cleared for every new write; only the completion that brings the count back to zero
