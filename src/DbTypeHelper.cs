@@ -23,15 +23,15 @@ namespace H
 						   {"xml","string"},
 						   {"sysname","string"},
 						   {"bit","bool"},
-						   {"binary","byte"},
-						   {"time","DateTime"},
+						   {"binary","byte[]"},
+						   {"time","TimeSpan"},
 						   {"date","DateTime"},
 						   {"smalldatetime","DateTime"},
 						   {"datetime","DateTime"},
 						   {"datetime2","DateTime"},
-						   {"datetimeoffset","DateTime"},
-						   {"timestamp","string"},
-						   {"real","double"},
+						   {"datetimeoffset","DateTimeOffset"},
+						   {"timestamp","byte[]"},
+						   {"real","float"},
 						   {"money","decimal"},
 						   {"float","double"},
 						   {"sql_variant","string"},
@@ -42,21 +42,21 @@ namespace H
 						   {"numeric","decimal"},
 						   {"smallmoney","decimal"},
 						   {"bigint","long"},
-						   {"varbinary","byte"}
+						   {"varbinary","byte[]"}
 					   };
 
         /// <summary>
         /// 数据库类型向.net类型的映射
         /// </summary>
         private static string[,] dbTypesMappingTypesDict ={
-						       {"AnsiString","System.String"},
+						       {"String","System.String"},
                                {"Binary","System.Byte[]"},
                                {"Byte","System.Byte"},
                                {"Boolean","System.Boolean"},
-                               {"Currency","System.Decimal"},
-                               {"Date","System.DateTime"},
                                {"DateTime","System.DateTime"},
                                {"Decimal","System.Decimal"},
+                               {"Currency","System.Decimal"},
+                               {"Date","System.DateTime"},
                                {"Double","System.Double"},
                                {"Guid","System.Guid"},
                                {"Int16","System.Int16"},
@@ -65,7 +65,7 @@ namespace H
                                {"Object","System.Object"},
                                {"SByte","System.SByte"},
                                {"Single","System.Single"},
-                               {"String","System.String"},
+                               {"AnsiString","System.String"},
                                {"Time","System.DateTime"},
                                {"UInt16","System.UInt16"},
                                {"UInt32","System.UInt32"},
@@ -79,7 +79,7 @@ namespace H
         /// <summary>
         /// 可以设置空值的类型
         /// </summary>
-        private static string[] is_NullableTypes = { "byte", "Byte", "sbyte", "Sbyte", "short", "int", "long", "ushort", "uint", "ulong", "float", "double", "bool", "char", "decimal", "Decimal", "DateTime", "Guid" };
+        private static string[] is_NullableTypes = { "byte", "Byte", "sbyte", "Sbyte", "short", "int", "long", "ushort", "uint", "ulong", "float", "double", "bool", "char", "decimal", "Decimal", "DateTime", "Guid", "TimeSpan", "DateTimeOffset" };
 
         /// <summary>
         /// .net类型转换成数据库类型，根据映射registers
@@ -101,8 +101,9 @@ namespace H
         /// <returns>返回的数据库类型</returns>
         public static System.Data.DbType TypeConvertToDbType(string typeFullName)
         {
-            // First match wins, so System.String maps to AnsiString and System.DateTime to Date,
-            // because those rows come before String, DateTime and the fixed-length entries.
+            // First match wins, so System.String maps to String, System.DateTime to DateTime and
+            // System.Decimal to Decimal, because those rows come before AnsiString, Date, Currency
+            // and the fixed-length entries.
             for (int i = 0; i < dbTypesMappingTypesDict.GetLength(0); i++)
             {
                 if (dbTypesMappingTypesDict[i, 1] == typeFullName)

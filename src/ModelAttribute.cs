@@ -8,8 +8,8 @@ namespace H
     public class ModelAttribute : Attribute
     {
         /// <summary>
-        /// Only the one-argument constructor stores ModelCode. The two- and three-argument
-        /// constructors ignore all their arguments.
+        /// Every constructor with a modelCode argument stores it as ModelCode; the user and
+        /// catlog arguments are not kept.
         /// </summary>
         private string modelCode;
         /// <summary>
@@ -40,7 +40,7 @@ namespace H
         /// </param>
         public ModelAttribute(string user, string modelCode)
         {
-
+            this.ModelCode = modelCode;
         }
         /// <summary>
         /// DAB数据库访问基础框架使用的模型类属性文档
@@ -50,6 +50,7 @@ namespace H
         /// </param>
         public ModelAttribute(string catlog, string user, string modelCode)
         {
+            this.ModelCode = modelCode;
         }
     }
     /// <summary>
@@ -79,9 +80,8 @@ namespace H
         /// </summary>
         public ModelPropertyAttribute(string databaseObjectType)
         {
-            // The string argument is never used. This line assigns the property to itself, so the
-            // type keeps its default value.
-            this.DatabaseObjectType = this.DatabaseObjectType;
+            // The argument names a DatabaseObjectType member, such as "View", in any case.
+            this.DatabaseObjectType = (DatabaseObjectType)Enum.Parse(typeof(DatabaseObjectType), databaseObjectType, true);
         }
     }
 }

@@ -394,9 +394,9 @@ namespace H
                 PropertyInfo[] arry = models[i].GetType().GetProperties();
                 foreach (PropertyInfo item in arry)
                 {
-                    // A null property value stored into a typed DataRow column throws. Values are
-                    // not converted to DBNull here.
-                    dr[item.Name] = item.GetValue(models[i], null);
+                    // A null property value is stored as DBNull, since a typed DataRow column
+                    // refuses a plain null.
+                    dr[item.Name] = item.GetValue(models[i], null) ?? DBNull.Value;
                 }
                 dt.Rows.Add(dr);
             }
@@ -447,8 +447,8 @@ namespace H
                 foreach (PropertyInfo item in arry)
                 {
                     // Each model is read through its own runtime type. The column for each
-                    // property name must already exist.
-                    dr[item.Name] = item.GetValue(models[i], null);
+                    // property name must already exist; a null is stored as DBNull.
+                    dr[item.Name] = item.GetValue(models[i], null) ?? DBNull.Value;
                 }
                 dt.Rows.Add(dr);
             }
@@ -563,7 +563,7 @@ namespace H
             for (int i = 0; i < infos.Length; i++)
             {
                 Tparameter parameter = Activator.CreateInstance<Tparameter>();
-                object parameterValue = infos[i].GetValue(model, null);
+                object parameterValue = infos[i].GetValue(model, null) ?? DBNull.Value;
                 // For a Nullable<T> property, the DbType comes from the underlying T, and
                 // SourceColumnNullMapping is set so the parameter is flagged as mapping a nullable
                 // source column.
@@ -579,7 +579,7 @@ namespace H
                 // The parameter name is the bare property name, with no provider-specific prefix
                 // added.
                 parameter.ParameterName = infos[i].Name;
-                // A null property value is assigned as null, not DBNull.Value, in this overload.
+                // A null property value is assigned as DBNull.Value.
                 parameter.Value = parameterValue;
                 parameters[i] = parameter;
             }
@@ -610,12 +610,12 @@ namespace H
                 {
                     parameter.DbType = DbTypeHelper.TypeConvertToDbType(info.PropertyType.FullName);
                 }
-                object parameterValue = info.GetValue(model, null);
+                object parameterValue = info.GetValue(model, null) ?? DBNull.Value;
                 // The name and value are also set through reflection on the runtime type, so a
                 // derived parameter type that hides these properties still receives them.
                 parameter.GetType().GetProperty("ParameterName").SetValue(parameter, info.Name, null);
-                // Null values are not assigned, so Value keeps the default of the created
-                // parameter.
+                // A null property value has become DBNull.Value above, so every parameter gets a
+                // value.
                 if (parameterValue != null)
                 {
                     parameter.Value = parameterValue;
@@ -643,7 +643,7 @@ namespace H
             string nullableT = "Nullable`1";
             for (int i = 0; i < infos.Length; i++)
             {
-                object parameterValue = infos[i].GetValue(model, null);
+                object parameterValue = infos[i].GetValue(model, null) ?? DBNull.Value;
                 DbParameter parameter = (DbParameter)Activator.CreateInstance(parameterType);
                 if (infos[i].PropertyType.Name == nullableT)
                 {
@@ -655,8 +655,7 @@ namespace H
                     parameter.DbType = DbTypeHelper.TypeConvertToDbType(infos[i].PropertyType.FullName);
                 }
                 parameter.ParameterName = infos[i].Name;
-                // Null property values leave Value at the new parameter's default instead of
-                // assigning null.
+                // Null property values are assigned as DBNull.Value.
                 if (parameterValue != null)
                 {
                     parameter.Value = parameterValue;
@@ -684,7 +683,7 @@ namespace H
             foreach (PropertyInfo info in infos)
             {
                 DbParameter parameter = (DbParameter)Activator.CreateInstance(parameterType);
-                object parameterValue = info.GetValue(model, null);
+                object parameterValue = info.GetValue(model, null) ?? DBNull.Value;
                 if (info.PropertyType.Name == nullableT)
                 {
                     parameter.DbType = GetPropertyInfoValueIsDbType(info);
@@ -729,9 +728,9 @@ namespace H
                 {
                     parameter.DbType = DbTypeHelper.TypeConvertToDbType(infos[i].PropertyType.FullName);
                 }
-                object parameterValue = infos[i].GetValue(model, null);
+                object parameterValue = infos[i].GetValue(model, null) ?? DBNull.Value;
                 parameter.ParameterName = infos[i].Name;
-                // A null property value leaves Value unset on the new parameter.
+                // A null property value is assigned as DBNull.Value.
                 if (parameterValue != null)
                 {
                     parameter.Value = parameterValue;
@@ -766,7 +765,7 @@ namespace H
                 {
                     parameter.DbType = DbTypeHelper.TypeConvertToDbType(info.PropertyType.FullName);
                 }
-                object parameterValue = info.GetValue(model, null);
+                object parameterValue = info.GetValue(model, null) ?? DBNull.Value;
                 parameter.ParameterName = info.Name;
                 if (parameterValue != null)
                 {
@@ -797,7 +796,7 @@ namespace H
                 if (attrs.Length > 0)
                 {
                     Tparameter parameter = Activator.CreateInstance<Tparameter>();
-                    object parameterValue = infos[i].GetValue(model, null);
+                    object parameterValue = infos[i].GetValue(model, null) ?? DBNull.Value;
                     if (infos[i].PropertyType.Name == nullableT)
                     {
                         parameter.DbType = GetPropertyInfoValueIsDbType(infos[i]);
@@ -847,9 +846,9 @@ namespace H
                     {
                         parameter.DbType = DbTypeHelper.TypeConvertToDbType(info.PropertyType.FullName);
                     }
-                    object parameterValue = info.GetValue(model, null);
+                    object parameterValue = info.GetValue(model, null) ?? DBNull.Value;
                     parameter.GetType().GetProperty("ParameterName").SetValue(parameter, info.Name, null);
-                    // Null values are not assigned, leaving the parameter's default Value.
+                    // Null values are assigned as DBNull.Value.
                     if (parameterValue != null)
                     {
                         parameter.Value = parameterValue;
@@ -883,7 +882,7 @@ namespace H
                 object[] attrs = infos[i].GetCustomAttributes(typeof(ModelPropertyAttribute), false);
                 if (attrs.Length > 0)
                 {
-                    object parameterValue = infos[i].GetValue(model, null);
+                    object parameterValue = infos[i].GetValue(model, null) ?? DBNull.Value;
                     DbParameter parameter = (DbParameter)Activator.CreateInstance(parameterType);
                     if (infos[i].PropertyType.Name == nullableT)
                     {
@@ -926,7 +925,7 @@ namespace H
                 if (attrs.Length > 0)
                 {
                     DbParameter parameter = (DbParameter)Activator.CreateInstance(parameterType);
-                    object parameterValue = info.GetValue(model, null);
+                    object parameterValue = info.GetValue(model, null) ?? DBNull.Value;
                     if (info.PropertyType.Name == nullableT)
                     {
                         parameter.DbType = GetPropertyInfoValueIsDbType(info);
@@ -976,7 +975,7 @@ namespace H
                     {
                         parameter.DbType = DbTypeHelper.TypeConvertToDbType(infos[i].PropertyType.FullName);
                     }
-                    object parameterValue = infos[i].GetValue(model, null);
+                    object parameterValue = infos[i].GetValue(model, null) ?? DBNull.Value;
                     parameter.ParameterName = infos[i].Name;
                     if (parameterValue != null)
                     {
@@ -1016,7 +1015,7 @@ namespace H
                     {
                         parameter.DbType = DbTypeHelper.TypeConvertToDbType(info.PropertyType.FullName);
                     }
-                    object parameterValue = info.GetValue(model, null);
+                    object parameterValue = info.GetValue(model, null) ?? DBNull.Value;
                     parameter.ParameterName = info.Name;
                     if (parameterValue != null)
                     {
@@ -1085,8 +1084,8 @@ namespace H
                     parameterName = Convert.ToString(parameterName, System.Globalization.CultureInfo.InvariantCulture);
                     TDataParameter parameter = Activator.CreateInstance<TDataParameter>();
                     parameter.GetType().GetProperty("ParameterName").SetValue(parameter, parameterName, null);
-                    // The value is assigned even when null, and no DBNull conversion is done.
-                    parameter.GetType().GetProperty("Value").SetValue(parameter, parameterPair.Value, null);
+                    // A null value is assigned as DBNull.Value.
+                    parameter.GetType().GetProperty("Value").SetValue(parameter, parameterPair.Value ?? DBNull.Value, null);
                     parameterList.Add(parameter);
                 }
             }
@@ -1154,9 +1153,8 @@ namespace H
                     parameterName = Convert.ToString(parameterName, System.Globalization.CultureInfo.InvariantCulture);
                     SqlParameter parameter = new SqlParameter();
                     parameter.ParameterName = parameterName;
-                    // Values are passed through unchanged, so a null stays null rather than
-                    // becoming DBNull.Value.
-                    parameter.Value = parameterPair.Value;
+                    // Values are passed through unchanged, except that a null becomes DBNull.Value.
+                    parameter.Value = parameterPair.Value ?? DBNull.Value;
                     parameterList.Add(parameter);
                 }
             }

@@ -203,8 +203,8 @@ namespace H.Database
                 filterTable.Rows.Add(filterRow);
             }
 
-            // A first pass creates one empty clone per distinct key, so the second pass can index
-            // result.Tables[tableName] without checking.
+            // A first pass creates one empty clone per distinct non-empty key, so the second pass
+            // can index result.Tables[tableName] without checking.
             foreach (DataRow readRow in filterTable.Rows)
             {
                 StringBuilder sbDistinctFields = new StringBuilder();
@@ -216,7 +216,7 @@ namespace H.Database
                     sbDistinctFields.Append(readRow[filterColum.ColumnName].ToString()).Append(" && ");
                 }
                 string tableName = StringHelper.RemoveEnd(sbDistinctFields.ToString(), " && ").Trim();
-                if (!result.Tables.Contains(tableName))
+                if (tableName != string.Empty && !result.Tables.Contains(tableName))
                 {
                     DataTable addTable = inputDataTable.Clone();
                     addTable.TableName = tableName;
@@ -232,8 +232,8 @@ namespace H.Database
                     sbDistinctFields.Append(readRow[filterColum.ColumnName].ToString()).Append(" && ");
                 }
                 string tableName = StringHelper.RemoveEnd(sbDistinctFields.ToString(), " && ").Trim();
-                // Rows whose key is empty after trimming are not copied, though a table for that
-                // key may still have been created in the first pass.
+                // Rows whose key is empty after trimming are not copied, and no table is made for
+                // that key.
                 if (tableName != string.Empty)
                 {
                     // A negative maximum means no limit; otherwise rows beyond the limit for a
@@ -344,12 +344,13 @@ namespace H.Database
             if (filedNames == null)
                 return;
 
-            // Only the first filedNames.Length columns are used here; a longer list than the table
-            // has columns throws on Columns[loop].
+            // Each listed column keeps its own caption; a name that is not a column gets null,
+            // which the overload below fills with the name.
             string[] filedOldCaptions = new string[filedNames.Length];
             for (int loop = 0; loop < filedOldCaptions.Length; loop++)
             {
-                filedOldCaptions[loop] = inputSrc.Columns[loop].Caption;
+                int columnIndex = inputSrc.Columns.IndexOf(filedNames[loop]);
+                filedOldCaptions[loop] = columnIndex == -1 ? null : inputSrc.Columns[columnIndex].Caption;
             }
 
             // The names array is passed as both old and new names, so columns are found by the
@@ -404,10 +405,10 @@ namespace H.Database
                 }
             }
 
-            // Each slot ends up holding its own position once the column is placed, or -1, or 0
-            // when the old name is null; any column whose final index is not in this array is
-            // removed below.
+            // Each slot ends up holding the column's final position, or -1, or 0 when the old name
+            // is null; any column whose final index is not in this array is removed below.
             int[] columnIndexs = new int[oldFiledNames.Length];
+            int placed = 0;
             for (int currentOldColumn = 0; currentOldColumn < oldFiledNames.Length; currentOldColumn++)
             {
                 if (oldFiledNames[currentOldColumn] == null)
@@ -425,12 +426,13 @@ namespace H.Database
                 }
                 if (newFiledCaptions.Length > currentOldColumn)
                 {
-                    // SetOrdinal moves the renamed column to the list position, so later columns
-                    // shift; the position is recorded instead of the old index because it is now
-                    // the true index.
-                    inputSrc.Columns[columnIndexs[currentOldColumn]].SetOrdinal(currentOldColumn);
+                    // SetOrdinal moves the renamed column next to the ones already placed, so later
+                    // columns shift; the position is recorded instead of the old index because it
+                    // is now the true index. A column that is not moved keeps the index found above,
+                    // as no column is moved after it.
+                    inputSrc.Columns[columnIndexs[currentOldColumn]].SetOrdinal(placed);
+                    columnIndexs[currentOldColumn] = placed++;
                 }
-                columnIndexs[currentOldColumn] = currentOldColumn;
             }
             // Removal goes from the last column down so that removing a column does not shift the
             // indexes still to be checked. Any column not named in the list is dropped.

@@ -169,7 +169,8 @@ namespace H.Database
             if (parameters != null)
             {
                 // Null parameter values are replaced with DBNull.Value in place, so the caller's
-                // parameter objects are changed by this call.
+                // parameter objects are changed by this call. The command lets go of them once it
+                // has run, so the same objects can be passed to the next call.
                 ThenNullSetDbNull(ref parameters);
                 command.Parameters.AddRange(parameters);
             }
@@ -191,7 +192,9 @@ namespace H.Database
                 command.ExecuteNonQuery();
                 // Unboxing casts to int. If the procedure's return value comes back null or
                 // DBNull, this cast throws.
-                return (int)(command.Parameters["RETURN_VALUE"].Value);
+                result = (int)(command.Parameters["RETURN_VALUE"].Value);
+                command.Parameters.Clear();
+                return result;
             }
             // Text and TableDirect commands return the affected row count. For statements that
             // affect no rows, or with SET NOCOUNT ON, SqlClient reports -1.
@@ -203,6 +206,7 @@ namespace H.Database
             {
                 throw expetion;
             }
+            command.Parameters.Clear();
 
             return result;
         }
@@ -328,8 +332,10 @@ namespace H.Database
             if (SqlTransaction != null) command.Transaction = SqlTransaction;
 
             // Returns the first column of the first row, DBNull.Value for a SQL NULL, or null when
-            // there are no rows.
-            return command.ExecuteScalar();
+            // there are no rows. The parameters are taken off the command for the next call.
+            object result = command.ExecuteScalar();
+            command.Parameters.Clear();
+            return result;
         }
 
         /// <summary>
@@ -655,6 +661,7 @@ namespace H.Database
             adapter.SelectCommand = command;
 
             adapter.Fill(dataSet);
+            command.Parameters.Clear();
 
             return dataSet;
         }
@@ -746,6 +753,7 @@ namespace H.Database
             // The first result set fills tableName. Further result sets get numbered names based
             // on it, such as tableName1.
             adapter.Fill(result, tableName);
+            command.Parameters.Clear();
 
             return result;
         }
@@ -933,6 +941,7 @@ namespace H.Database
             // Rows before startRecord are read and thrown away on the client. For example,
             // startRecord 100 with maxRecords 20 reads 120 rows and keeps the last 20.
             adapter.Fill(result, startRecord, maxRecords, table);
+            command.Parameters.Clear();
 
             return result;
         }

@@ -32,8 +32,9 @@ namespace H.Models
             StringBuilder sb = new StringBuilder();
             foreach (PropertyInfo pinfo in propertys)
             {
-                // Indexed properties make GetValue throw because no index arguments are passed;
-                // null values print as empty after the colon.
+                // Indexed properties are skipped, as they have no value without an index; null
+                // values print as empty after the colon.
+                if (pinfo.GetIndexParameters().Length > 0) continue;
                 sb.AppendLine(string.Format("|{0}:{1}", pinfo.Name, pinfo.GetValue(model, null)));
             }
             return sb.ToString();

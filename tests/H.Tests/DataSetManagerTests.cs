@@ -88,6 +88,11 @@ namespace H.Tests
             DataSet byBoth = DataSetManager.PartitionDataTable(Staff(), new[] { "Dept", "Level", "Missing" });
             Assert.Equal(new[] { "A && 1", "B && 1", "A && 2" }, byBoth.Tables.Cast<DataTable>().Select(t => t.TableName));
             Assert.Equal(2, byBoth.Tables["A && 1"].Rows.Count);
+
+            DataTable blanks = Staff();
+            blanks.Rows[1]["Dept"] = DBNull.Value;
+            blanks.Rows[3]["Dept"] = " ";
+            Assert.Equal(new[] { "A" }, DataSetManager.PartitionDataTable(blanks, "Dept").Tables.Cast<DataTable>().Select(t => t.TableName));
         }
 
         [Fact]
@@ -107,8 +112,10 @@ namespace H.Tests
         public void RegulateDataColumnsOrdersRenamesAndDropsTheRest()
         {
             DataTable ordered = Staff();
+            ordered.Columns["Dept"].Caption = "Department";
             DataSetManager.RegulateDataColumns(ordered, "Name", "Dept");
             Assert.Equal(new[] { "Name", "Dept" }, ordered.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+            Assert.Equal(new[] { "Name", "Department" }, ordered.Columns.Cast<DataColumn>().Select(c => c.Caption));
             Assert.Equal("ann", ordered.Rows[0][0]);
 
             DataTable renamed = Staff();
@@ -116,6 +123,10 @@ namespace H.Tests
             Assert.Equal(new[] { "Grade", "Dept" }, renamed.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
             Assert.Equal("Grade", renamed.Columns[0].Caption);
             Assert.Equal(1, renamed.Rows[0]["Grade"]);
+
+            DataTable fewerNames = Staff();
+            DataSetManager.RegulateDataColumns(fewerNames, new[] { "Dept", "Name" }, new[] { "Unit" });
+            Assert.Equal(new[] { "Unit", "Name" }, fewerNames.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
         }
 
         [Fact]

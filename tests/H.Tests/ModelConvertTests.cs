@@ -31,6 +31,7 @@ namespace H.Tests
         public class Flag : ModelPropertyAttribute
         {
             public int Id { get; set; }
+            public int? Size { get; set; }
         }
 
         private static DataTable People()
@@ -90,11 +91,13 @@ namespace H.Tests
             Assert.Equal("Person", table.TableName);
             Assert.Equal(typeof(int), table.Columns["Age"].DataType);
             Assert.Equal(40, table.Rows[1]["Age"]);
+            Assert.Equal(DBNull.Value, ModelConvert.ToTable(new object[] { new Person { Age = 30 }, new Person() }).Rows[1]["Age"]);
             Assert.Equal(DataRowState.Unchanged, table.Rows[0].RowState);
             Assert.Null(ModelConvert.ToTable(new object[0]));
 
-            DataTable flags = ModelConvert.ToTable(new List<Flag> { new Flag { Id = 7 } });
+            DataTable flags = ModelConvert.ToTable(new List<Flag> { new Flag { Id = 7, Size = 1 }, new Flag { Id = 8 } });
             Assert.Equal(7, flags.Rows[0]["Id"]);
+            Assert.Equal(DBNull.Value, flags.Rows[1]["Size"]);
             Assert.Null(ModelConvert.ToTable(new Flag[0]));
         }
 
@@ -106,13 +109,14 @@ namespace H.Tests
             Assert.Equal(new[] { "Id", "Name", "Age", "Code" }, parameters.Select(p => p.ParameterName));
             Assert.Equal(DbType.Int32, parameters[0].DbType);
             Assert.Equal(4, parameters[0].Value);
-            Assert.Equal(DbType.AnsiString, parameters[1].DbType);
+            Assert.Equal(DbType.String, parameters[1].DbType);
             Assert.Equal(DbType.Int32, parameters[2].DbType);
             Assert.True(parameters[2].SourceColumnNullMapping);
-            Assert.Null(parameters[2].Value);
+            Assert.Equal(DBNull.Value, parameters[2].Value);
             Assert.Null(ModelConvert.GetDbParameters<SqlParameter>(null));
 
             Assert.Equal(DbType.Int32, ModelConvert.GetDbParameterList<SqlParameter>(person)[2].DbType);
+            Assert.Equal(DBNull.Value, ModelConvert.GetDbParameterList<SqlParameter>(person)[2].Value);
             Assert.Equal(DbType.Int32, ModelConvert.GetDbParameters(person, new SqlParameter())[2].DbType);
             Assert.Equal(DbType.Int32, ModelConvert.GetDbParameterList(person, new SqlParameter())[2].DbType);
             Assert.Equal(DbType.Int32, ModelConvert.GetDbParameters(person, (IDataParameter)new SqlParameter())[2].DbType);
@@ -125,13 +129,14 @@ namespace H.Tests
             Marked marked = new Marked { Id = 1, Amount = 2.5m, Note = "n" };
             SqlParameter[] parameters = ModelConvert.GetHasAttrDbParameters<SqlParameter>(marked);
             Assert.Equal(new[] { "Id", "Amount" }, parameters.Select(p => p.ParameterName));
-            Assert.Equal(DbType.Currency, parameters[1].DbType);
+            Assert.Equal(DbType.Decimal, parameters[1].DbType);
             Assert.Equal(2.5m, parameters[1].Value);
             Assert.Equal(2, ModelConvert.GetHasAttrDbParameterList<SqlParameter>(marked).Count);
             Assert.Equal(2, ModelConvert.GetHasAttrDbParameters(marked, new SqlParameter()).Length);
             Assert.Equal(2, ModelConvert.GetHasAttrDbParameterList(marked, new SqlParameter()).Count);
             Assert.Equal(2, ModelConvert.GetHasAttrDbParameters(marked, (IDataParameter)new SqlParameter()).Length);
             Assert.Equal("Amount", ModelConvert.GetHasAttrDbParameterList(marked, (IDataParameter)new SqlParameter())[1].ParameterName);
+            Assert.Equal(DatabaseObjectType.View, new ModelPropertyAttribute("View").DatabaseObjectType);
         }
 
         [Fact]
@@ -140,7 +145,7 @@ namespace H.Tests
             SqlParameter[] parameters = ModelConvert.GetDataParameters<SqlParameter>(new { A = 1 }, new { A = 2, B = (string)null });
             Assert.Equal(new[] { "A", "B" }, parameters.Select(p => p.ParameterName));
             Assert.Equal(1, parameters[0].Value);
-            Assert.Null(parameters[1].Value);
+            Assert.Equal(DBNull.Value, parameters[1].Value);
             Assert.Single(ModelConvert.GetDataParameters<SqlParameter>((object)new { C = 3 }));
             Assert.Null(ModelConvert.GetDataParameters<SqlParameter>((object)null));
         }

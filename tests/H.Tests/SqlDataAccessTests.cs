@@ -129,6 +129,11 @@ namespace H.Tests
             Assert.True(Access.IsExists("select * from [Person] where [Id] = @Id", SqlDataAccess.GetDbParameter("Id", 1)));
             Assert.False(Access.IsExists("select * from [Person] where [Id] = 9"));
             Assert.False(Access.IsExists(""));
+
+            DbParameter[] id = { SqlDataAccess.GetDbParameter("Id", 3) };
+            Assert.False(Access.IsExists("select * from [Person] where [Id] = @Id", id));
+            Assert.Equal(1, Access.ExecuteNonQuery("insert into [Person] ([Id]) values (@Id)", id));
+            Assert.Equal(3, Access.ExecuteDataSet("select [Id] from [Person] where [Id] = @Id", id).Tables[0].Rows[0][0]);
         }
 
         [Fact]

@@ -12,8 +12,9 @@ namespace H.Tests
         public void TypeConvertToDbTypeTakesTheFirstMappingAndDefaultsToString()
         {
             Assert.Equal(DbType.Int32, DbTypeHelper.TypeConvertToDbType(typeof(int)));
-            Assert.Equal(DbType.AnsiString, DbTypeHelper.TypeConvertToDbType(typeof(string)));
-            Assert.Equal(DbType.Date, DbTypeHelper.TypeConvertToDbType("System.DateTime"));
+            Assert.Equal(DbType.String, DbTypeHelper.TypeConvertToDbType(typeof(string)));
+            Assert.Equal(DbType.DateTime, DbTypeHelper.TypeConvertToDbType("System.DateTime"));
+            Assert.Equal(DbType.Decimal, DbTypeHelper.TypeConvertToDbType(typeof(decimal)));
             Assert.Equal(DbType.Binary, DbTypeHelper.TypeConvertToDbType(typeof(byte[])));
             Assert.Equal(DbType.String, DbTypeHelper.TypeConvertToDbType(typeof(int?)));
             Assert.Equal(DbType.String, DbTypeHelper.TypeConvertToDbType("No.Such.Type"));
@@ -25,6 +26,9 @@ namespace H.Tests
             Assert.Equal("long", DbTypeHelper.SqlTypeConvertToType("bigint"));
             Assert.Equal("Guid", DbTypeHelper.SqlTypeConvertToType("uniqueidentifier"));
             Assert.Equal("string", DbTypeHelper.SqlTypeConvertToType("INT"));
+            Assert.Equal("byte[]", DbTypeHelper.SqlTypeConvertToType("varbinary"));
+            Assert.Equal("TimeSpan", DbTypeHelper.SqlTypeConvertToType("time"));
+            Assert.Equal("DateTimeOffset", DbTypeHelper.SqlTypeConvertToType("datetimeoffset"));
         }
 
         [Fact]
@@ -32,6 +36,7 @@ namespace H.Tests
         {
             Assert.Equal("int?", DbTypeHelper.Get_Is_NullableTypeString("int"));
             Assert.Equal("DateTime?", DbTypeHelper.Get_Is_NullableTypeString("DateTime"));
+            Assert.Equal("TimeSpan?", DbTypeHelper.Get_Is_NullableTypeString("TimeSpan"));
             Assert.Equal("string", DbTypeHelper.Get_Is_NullableTypeString("string"));
         }
 
