@@ -557,11 +557,11 @@ namespace H
             {
                 if (i != objects.Length - 1)
                 {
-                    builder.Append(objects.GetValue(i).ToString()).Append(split);
+                    builder.Append(objects.GetValue(i)).Append(split);
                 }
                 else
                 {
-                    builder.Append(objects.GetValue(i).ToString());
+                    builder.Append(objects.GetValue(i));
                 }
             }
             return builder.ToString();

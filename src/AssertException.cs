@@ -79,9 +79,9 @@ namespace H
         private static string GetPath()
         {
 
-            // The format uses hh, a 12-hour clock, so names alone cannot tell morning from
-            // afternoon. The Guid keeps names unique when two are written in the same millisecond.
-            string fileName = string.Format(@"AssertException\{0}_[{1}].txt", DateTime.Now.ToString("yyyy-MM-dd_hh.mm.ss.fff"), Guid.NewGuid());
+            // The format uses HH, a 24-hour clock, so names sort by time. The Guid keeps names
+            // unique when two are written in the same millisecond.
+            string fileName = string.Format(@"AssertException\{0}_[{1}].txt", DateTime.Now.ToString("yyyy-MM-dd_HH.mm.ss.fff"), Guid.NewGuid());
             // The name contains a backslash, so the path is resolved with GetFullPath under the
             // AssertException subfolder.
             return DirectoryUtil.GetCurrentDomainDirectory(fileName);

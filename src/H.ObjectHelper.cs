@@ -14,10 +14,10 @@ namespace H
         public static T DeepseatedClone<T>(T source)
         {
             // The type check runs before the null check, so a null of a non-serializable type
-            // throws, and building the message calls GetType on the null source.
+            // throws the ArgumentException too.
             if (!typeof(T).IsSerializable)
             {
-                throw new ArgumentException(string.Format("{0}这个类型必须可被串行（序列化）",typeof(T).ToString()), source.GetType().Name);
+                throw new ArgumentException(string.Format("{0}这个类型必须可被串行（序列化）",typeof(T).ToString()), "source");
             }
 
             if (Object.ReferenceEquals(source, null))

@@ -73,9 +73,6 @@ namespace H
             {
                 return;
             }
-            // The whole array is shuffled first, so the swap below exchanges whatever values
-            // landed at those indexes, not the caller's original ones.
-            RandomSort(ref array);
             T temo = array[selectIndex];
             array[selectIndex] = array[newIndex];
             array[newIndex] = temo;
@@ -97,12 +94,12 @@ namespace H
             }
 
 
-            // Only len/2 random pair swaps are made, and ad may equal bd, so some elements can
-            // stay put.
-            for (int i = 0; i < len / 2; i++)
+            // Each position from the end swaps with a random one at or before it, so every
+            // order is equally likely.
+            for (int i = len - 1; i > 0; i--)
             {
-                int ad = RandomHelper.Next(0, len);
-                int bd = RandomHelper.Next(0, len);
+                int ad = i;
+                int bd = RandomHelper.Next(0, i + 1);
 
 
                 T tmp = array[ad];
@@ -204,9 +201,8 @@ namespace H
                     for (int j = 0; j < i; j++)
                     {
                         int value = result[j];
-                        // On a clash it scans up or down for a value not yet in result;
-                        // zero-filled unused slots count as taken, so 0 is avoided even when it is
-                        // in range.
+                        // On a clash it scans up or down for a value not yet among the first i
+                        // values; the unused slots past them are not looked at.
                         if (value == temp)
                         {
                             //如果是重复的，产生另一个随即数
@@ -217,7 +213,7 @@ namespace H
                                 //向上寻找
                                 for (int k = temp; k < maxValue; k++)
                                 {
-                                    if (Array.IndexOf<int>(result, k) == -1)
+                                    if (Array.IndexOf<int>(result, k, 0, i) == -1)
                                     {
                                         temp = k;
                                         markerIsMax = true;
@@ -227,11 +223,10 @@ namespace H
                                 //到达最大值也没寻找到；向下寻找 
                                 if (markerIsMax == false)
                                 {
-                                    // The downward scan stops above minValue, so minValue itself
-                                    // is never chosen as a replacement.
-                                    for (int l = temp; l > minValue; l--)
+                                    // The downward scan goes down to minValue itself.
+                                    for (int l = temp; l >= minValue; l--)
                                     {
-                                        if (Array.IndexOf<int>(result, l) == -1)
+                                        if (Array.IndexOf<int>(result, l, 0, i) == -1)
                                         {
                                             temp = l;
                                             markerIsMax = true;
@@ -243,9 +238,9 @@ namespace H
                             else
                             {
                                 //向下寻找
-                                for (int l = temp; l > minValue; l--)
+                                for (int l = temp; l >= minValue; l--)
                                 {
-                                    if (Array.IndexOf<int>(result, l) == -1)
+                                    if (Array.IndexOf<int>(result, l, 0, i) == -1)
                                     {
                                         temp = l;
                                         markerIsMax = true;
@@ -256,7 +251,7 @@ namespace H
                                 {
                                     for (int k = temp; k < maxValue; k++)
                                     {
-                                        if (Array.IndexOf<int>(result, k) == -1)
+                                        if (Array.IndexOf<int>(result, k, 0, i) == -1)
                                         {
                                             temp = k;
                                             markerIsMax = true;
@@ -293,23 +288,17 @@ namespace H
             int[] reslut = new int[resultArrayLeng];
             // Sorts the caller's array in place; the order of notNums changes after the call.
             Array.Sort(notNums);
+            int[] inRange = notNums.Where(n => n >= minValue && n < maxValue).Distinct().ToArray();
             for (int j = 0; j < resultArrayLeng; j++)
             {
-                // Each pass overwrites reslut[j], so only the last pass counts: the value is drawn
-                // from above the largest excluded number up to maxValue.
-                for (int i = 0; i < notNums.Length; i++)
+                // The value is drawn from the range less the excluded numbers in it, then moved up
+                // past each excluded number at or below it, so every other number is equally likely.
+                reslut[j] = Next(minValue, maxValue - inRange.Length);
+                foreach (int notNum in inRange)
                 {
-                    if (i == 0)
+                    if (notNum <= reslut[j])
                     {
-                        reslut[j] = Next(minValue, notNums[i]);
-                    }
-                    else if (i == (notNums.Length - 1))
-                    {
-                        reslut[j] = Next(notNums[i] + 1, maxValue);
-                    }
-                    else
-                    {
-                        reslut[j] = Next(notNums[i] + 1, notNums[i + 1]);
+                        reslut[j]++;
                     }
                 }
             }

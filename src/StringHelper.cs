@@ -140,9 +140,9 @@ namespace H
         /// <returns>返回的字符串</returns>
         public static string GetFirstString(string src, int maxLength, string replaceString)
         {
-            // Truncation happens once source plus marker exceeds maxLength; e.g. "abcdefgh", 6,
-            // "..." gives "abc...".
-            if ((src.Length + replaceString.Length) > maxLength)
+            // Truncation happens once the source exceeds maxLength; e.g. "abcdefgh", 6, "..."
+            // gives "abc...", and "abcde" stays as it is.
+            if (src.Length > maxLength)
             {
                 int getneleng = maxLength - replaceString.Length;
                 // When the marker alone is at least maxLength the result is just the marker, which
@@ -165,7 +165,7 @@ namespace H
         /// <returns></returns>
         public static string GetLastString(string src, int maxLength, string replaceString)
         {
-            if ((src.Length + replaceString.Length) > maxLength)
+            if (src.Length > maxLength)
             {
                 // Keeps the tail; e.g. "abcdefgh", 6, "..." skips 5 characters and gives "...fgh".
                 int getneleng = src.Length - maxLength + replaceString.Length;

@@ -9,7 +9,7 @@ namespace H
     /// </summary>
     public class WriteFile : IDisposable
     {
-        AutoResetEvent _are;
+        ManualResetEvent _are;
         long _s_count;
 
         /// <summary>
@@ -17,8 +17,9 @@ namespace H
         /// </summary>
         public WriteFile() 
         {
-            // The event starts signalled, so End returns at once when nothing has been written.
-            _are = new AutoResetEvent(true);
+            // The event starts signalled, so End returns at once when nothing has been written;
+            // waiting does not reset it, so End can be called again.
+            _are = new ManualResetEvent(true);
             _s_count = 0;
         }
 
@@ -30,7 +31,7 @@ namespace H
         {
 
             string path = DirectoryUtil.GetCurrentDomainDirectory();
-            path = string.Format("{0}\\{1}_{2}.txt", path, DateTime.Now.ToString("yyyy-MM-dd_hh.mm.ss.fff"), Guid.NewGuid().ToString());
+            path = string.Format("{0}\\{1}_{2}.txt", path, DateTime.Now.ToString("yyyy-MM-dd_HH.mm.ss.fff"), Guid.NewGuid().ToString());
             BeginWrite(path, content);
         }
 
@@ -50,8 +51,12 @@ namespace H
                 action.BeginInvoke(new AsyncCallback(WriteFileDone), Thread.CurrentThread);
             })) { Name = path, IsBackground = true };;
             // Cleared for every new write; only the completion that brings the count back to zero
-            // sets it again.
-            _are.Reset();
+            // sets it again. The lock keeps a completion from setting it between the count and
+            // this reset.
+            lock (this)
+            {
+                _are.Reset();
+            }
             th.Start();
         }
 
@@ -90,11 +95,14 @@ namespace H
                 return;
             }
             th.Abort();
-            Interlocked.Decrement(ref _s_count);
             // Only the completion that brings the count to 0 releases End.
-            if (Interlocked.Read(ref _s_count) == 0)
+            lock (this)
             {
-                _are.Set();
+                Interlocked.Decrement(ref _s_count);
+                if (Interlocked.Read(ref _s_count) == 0)
+                {
+                    _are.Set();
+                }
             }
         }
 

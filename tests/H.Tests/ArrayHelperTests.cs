@@ -74,6 +74,7 @@ namespace H.Tests
         {
             Assert.Equal("1,2,3", ArrayHelper.LinkString(new[] { 1, 2, 3 }, ","));
             Assert.Equal("ab", ArrayHelper.LinkString(new[] { "a", "b" }, null));
+            Assert.Equal("1,,3", ArrayHelper.LinkString(new int?[] { 1, null, 3 }, ","));
         }
 
         [Fact]

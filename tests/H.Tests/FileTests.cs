@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace H.Tests
@@ -80,6 +81,7 @@ namespace H.Tests
                 writer.BeginWrite(path, "hello");
                 writer.BeginWrite(path, " world");
                 writer.End();
+                Assert.True(Task.Run(() => writer.End()).Wait(5000));
             }
             Assert.Equal(11, File.ReadAllText(path).Length);
         }

@@ -36,6 +36,7 @@ namespace H.Tests
                 int[] values = RandomHelper.GetNotEquesArray(1, 8, 6);
                 Assert.Equal(6, values.Distinct().Count());
                 Assert.All(values, v => Assert.InRange(v, 1, 7));
+                Assert.Equal(new[] { 0, 1, 2, 3, 4 }, RandomHelper.GetNotEquesArray(0, 5, 5).OrderBy(v => v));
             }
             Assert.Single(RandomHelper.GetNotEquesArray(1, 8, 0));
         }
@@ -48,8 +49,10 @@ namespace H.Tests
                 int[] values = RandomHelper.Next(0, 10, 5, 5, 3);
                 Assert.Equal(5, values.Length);
                 Assert.All(values, v => { Assert.InRange(v, 0, 9); Assert.NotEqual(3, v); Assert.NotEqual(5, v); });
-                Assert.All(RandomHelper.Next(0, 10, 3, 4), v => Assert.InRange(v, 0, 3));
+                Assert.All(RandomHelper.Next(0, 10, 3, 4), v => { Assert.InRange(v, 0, 9); Assert.NotEqual(4, v); });
+                Assert.All(RandomHelper.Next(1, 5, 3), v => Assert.InRange(v, 1, 4));
             }
+            Assert.Contains(6, Enumerable.Range(0, 100).SelectMany(i => RandomHelper.Next(0, 10, 1, 5, 3)));
         }
 
         [Fact]
@@ -79,6 +82,8 @@ namespace H.Tests
             RandomHelper.RandomSort(ref kept, -1, 2);
             RandomHelper.RandomSort(ref kept, 3, 3);
             Assert.Equal(source, kept);
+            RandomHelper.RandomSort(ref kept, 0, 1);
+            Assert.Equal(new[] { 1, 0, 2, 3 }, kept.Take(4));
         }
     }
 }

@@ -53,6 +53,8 @@ namespace H.Tests
             Assert.Equal(new object[] { "B", "A" }, ordered.Keys.Cast<object>().ToArray());
             Assert.Equal("x", ordered["A"]);
             Assert.Null(DictionaryHelper.GetOrderedDictionary(null));
+
+            Assert.Equal(1, DictionaryHelper.GetDictionary(new System.Collections.Generic.List<int> { 7 })["Count"]);
         }
     }
 }
