@@ -12,10 +12,10 @@ namespace H
         public static string GetCurrentDomainDirectory()
         {
             // When the working directory plus a directory separator differs from the base
-            // directory, the path is taken to be one level above a "Bin" folder and "Bin\" is
-            // appended.
+            // directory and the base directory holds a "Bin" folder, the path is taken to be one
+            // level above that folder and "Bin\" is appended.
             string path = AppDomain.CurrentDomain.BaseDirectory;
-            if (Environment.CurrentDirectory + Path.DirectorySeparatorChar != path)
+            if (Environment.CurrentDirectory + Path.DirectorySeparatorChar != path && Directory.Exists(path + "Bin"))
             {
                 path += "Bin\\";
             }

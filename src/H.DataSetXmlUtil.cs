@@ -80,8 +80,9 @@ namespace H
         public static void WriteConfigFile(string path, string configurationName, DataSet ds, string valueItemName, XmlWriteMode XmlWriteMode)
         {
             SetDataSetName(configurationName, ds);
-            // With a value item name, every column is written as an XML attribute, so the file
-            // form depends on whether the name is given.
+            // With a value item name, every other column is written as an XML attribute and the
+            // value item as the element's text, so the file form depends on whether the name is
+            // given.
             ComputerTableColumn(ds, valueItemName, new SetColumnColumnMappingHandler(setColumnColumnMapping));
 
             // Relative paths are resolved against the application domain's directory before
@@ -102,12 +103,17 @@ namespace H
             if (string.IsNullOrEmpty(valueItemName))
                 return;
 
-            // The mapping is set to Attribute whether or not the name matches the column, so all
-            // columns of all tables end up as attributes.
             column.ColumnMapping = MappingType.Attribute;
 
+            // The value item becomes the element's text. A table takes a text column only when it
+            // has no element columns, so the table's other columns become attributes first.
             if (valueItemName.Trim() == column.ColumnName.Trim())
+            {
+                foreach (DataColumn other in column.Table.Columns)
+                    other.ColumnMapping = MappingType.Attribute;
+                column.ColumnMapping = MappingType.SimpleContent;
                 return;
+            }
 
             column.ColumnMapping = MappingType.Attribute;
         }

@@ -61,9 +61,9 @@ namespace H
             List<string[]> kvlists = GetAttrbuteValues(nodeName, getValueKeys);
             foreach (string[] item in kvlists)
             {
-                // Nodes lacking a Key attribute yield a null item[0] and throw here; the key
+                // Nodes lacking a Key attribute yield a null item[0] and are skipped; the key
                 // compare ignores case.
-                if (item[0].ToLower() == keyValue.ToLower())
+                if (item[0] != null && item[0].ToLower() == keyValue.ToLower())
                 {
                     return item[1];
                 }
@@ -187,20 +187,19 @@ namespace H
             // ReadNode leaves the reader on the node after the element, so only the other branch reads on.
             while (!reader.EOF)
             {
-                if (reader.HasAttributes)
+                if (reader.HasAttributes && reader.Name.Trim().ToLower().Equals(nodeName.ToLower(), StringComparison))
                 {
 
-                    // ReadNode consumes the whole element including children, so nested elements
-                    // under it are never visited by this loop.
+                    // ReadNode consumes the whole element including children, so only matching
+                    // elements are read this way; the loop reads into any other element.
                     XmlNode node = xmlDocument.ReadNode(reader);
 
                     // Only the node name is trimmed and lowered; nodeName is lowered but not
                     // trimmed, so surrounding spaces in nodeName never match.
                     if (node.Name.Trim().ToLower().Equals(nodeName.ToLower(), StringComparison))
                     {
-                        // Columns come only from the first matching node; later nodes must list
-                        // attributes in the same order and have at least as many, or values land
-                        // in the wrong column or indexing throws.
+                        // Columns come only from the first matching node; later nodes fill them by
+                        // attribute name, in any order, and a missing attribute is DBNull.
                         if (!isCreated)
                         {
                             // 属性  
@@ -212,16 +211,18 @@ namespace H
                             isCreated = true;
                         }
                         // A first match with no attributes leaves zero columns, and the method
-                        // returns null with the reader still open.
+                        // closes the reader and returns null.
                         if (tbResult.Columns.Count <= 0)
                         {
+                            reader.Close();
                             return null;
                         }
 
                         DataRow row = tbResult.NewRow();
                         for (int i = 0; i < tbResult.Columns.Count; i++)
                         {
-                            row[i] = node.Attributes[i].Value;
+                            XmlAttribute attribute = node.Attributes[tbResult.Columns[i].ColumnName];
+                            row[i] = attribute == null ? (object)DBNull.Value : attribute.Value;
                         }
                         tbResult.Rows.Add(row);
                     }
@@ -260,10 +261,9 @@ namespace H
 
                 if (reader.HasAttributes)
                 {
-                    // A matching node without attrbuteName makes the indexer return null and
-                    // ToLower throws NullReferenceException.
+                    // A matching node without attrbuteName is skipped.
                     if ((reader.Name.Trim().ToLower() == nodeName.Trim().ToLower())
-                        && (reader[attrbuteName].ToLower() == attrbuteValue.ToLower()))
+                        && reader[attrbuteName] != null && (reader[attrbuteName].ToLower() == attrbuteValue.ToLower()))
                     {
                         // ReadString returns the element text and advances the reader past it; an
                         // element with child elements yields only its leading text.
@@ -294,11 +294,12 @@ namespace H
                 if (reader.HasAttributes)
                 {
                     if ((reader.Name.Trim().ToLower() == nodeName.Trim().ToLower())
-                        && (reader[attrbuteName].ToLower() == attrbuteValue.ToLower()))
+                        && reader[attrbuteName] != null && (reader[attrbuteName].ToLower() == attrbuteValue.ToLower()))
                     {
-                        // Returning here leaves the reader open, so the file handle stays until
-                        // the reader is collected.
-                        return reader.ReadString();
+                        // The reader is closed before returning, so the file is let go at once.
+                        string value = reader.ReadString();
+                        reader.Close();
+                        return value;
                     }
                 }
             }
@@ -357,8 +358,10 @@ namespace H
                     if ((reader.Name.Trim().ToLower() == nodeName.Trim().ToLower())
                         && (reader[attrbuteName] != null))
                     {
-                        // Returns before the close below, leaving the reader open.
-                        return reader.ReadString();
+                        // Closes the reader before returning, so the file is let go at once.
+                        string value = reader.ReadString();
+                        reader.Close();
+                        return value;
                     }
                 }
             }

@@ -35,6 +35,7 @@ namespace H.Tests
             Assert.Null(_config.GetAttrbuteValue("add", "c", "Value"));
             Assert.Equal("1", _config.GetAttrbuteValue("ADD", "Value"));
             Assert.Null(_config.GetAttrbuteValue("add", "Missing"));
+            Assert.Null(_config.GetAttrbuteValue("item", "x", "name"));
         }
 
         [Fact]
@@ -58,12 +59,14 @@ namespace H.Tests
         }
 
         [Fact]
-        public void GetAttrbuteValueTableReadsSiblingsWrittenSideBySide()
+        public void GetAttrbuteValueTableReadsSiblingsWrittenSideBySideOrNestedByAttributeName()
         {
-            File.WriteAllText(_path, "<configuration><add Key=\"db\" value=\"main\"/><add Key=\"Log\" value=\"on\"/></configuration>");
+            File.WriteAllText(_path, "<configuration version=\"1\"><group name=\"g\"><add Key=\"db\" value=\"main\"/></group><add value=\"on\" Key=\"Log\"/><add Key=\"x\"/></configuration>");
             DataTable table = new ConfigAccess(_path).GetAttrbuteValueTable("add");
-            Assert.Equal(2, table.Rows.Count);
+            Assert.Equal(3, table.Rows.Count);
+            Assert.Equal(new object[] { "db", "main" }, table.Rows[0].ItemArray);
             Assert.Equal(new object[] { "Log", "on" }, table.Rows[1].ItemArray);
+            Assert.Equal(new object[] { "x", DBNull.Value }, table.Rows[2].ItemArray);
         }
 
         [Fact]
@@ -71,6 +74,11 @@ namespace H.Tests
         {
             Assert.Equal("textB", _config.GetValue("add", "Key", "b"));
             Assert.Equal("textA", _config.GetValue("add", "Value"));
+            using (new FileStream(_path, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+            }
+            Assert.Null(_config.GetValue("item", "Key", "x"));
+            Assert.Empty(_config.GetValues("item", "Key", "x"));
             Assert.Null(_config.GetValue("add", "Missing"));
             Assert.Equal(new[] { "textA" }, _config.GetValues("add", "Key", "A"));
             Assert.Equal(new[] { "textA", "textB" }, _config.GetValues("add", "Value"));

@@ -60,10 +60,10 @@ namespace H.Tests
             string attributes = Unique("attributes.xml");
             DataSetXmlUtil.WriteConfigFile(attributes, "config", table, "name");
             string text = File.ReadAllText(DirectoryUtil.GetCurrentDomainDirectory(attributes));
-            Assert.Contains("<config>", text);
-            Assert.Contains("name=\"ann\"", text);
+            Assert.Contains("<config", text);
+            Assert.Contains("<user type=\"1\">ann</user>", text);
             DataTable read = DataSetXmlUtil.ReadConfigFile(attributes, "user");
-            Assert.Equal("ann", read.Rows[0]["name"]);
+            Assert.Equal("1", read.Rows[0]["type"]);
             Assert.Null(DataSetXmlUtil.ReadConfigFile(attributes, "none"));
 
             string elements = Unique("elements.xml");
