@@ -9,8 +9,8 @@ using Xunit;
 namespace H.Tests
 {
     /// <summary>
-    /// In the test host the base directory has no trailing separator, so
-    /// DirectoryUtil.GetCurrentDomainDirectory() names a "Bin" folder that the tests create.
+    /// In the test host the base directory has no trailing separator, so a file named through
+    /// DirectoryUtil lands beside the output folder, with that folder's name in front.
     /// </summary>
     public class FileTests
     {
