@@ -110,7 +110,9 @@ namespace H
             if (valueItemName.Trim() == column.ColumnName.Trim())
             {
                 foreach (DataColumn other in column.Table.Columns)
+                {
                     other.ColumnMapping = MappingType.Attribute;
+                }
                 column.ColumnMapping = MappingType.SimpleContent;
                 return;
             }
