@@ -74,14 +74,14 @@ namespace H
             {
                 // Each step skips rest days and holidays. An i of 0 returns the date unchanged,
                 // even if it is not a working day.
-                for (int j = 0; j < Convert.ToInt32(Math.Abs(Convert.ToDecimal(i))); j++)
+                for (int j = 0; j < Math.Abs(i); j++)
                 {
                     date = GetBeforeWorkDay(date);
                 }
             }
             if (i > 0)
             {
-                for (int j = 0; j < Convert.ToInt32(Math.Abs(Convert.ToDecimal(i))); j++)
+                for (int j = 0; j < Math.Abs(i); j++)
                 {
                     date = GetNextWorkDay(date);
                 }
@@ -147,11 +147,11 @@ namespace H
             int month = date.Month;
             // The pattern has no zero padding, so holidays must be written "1-5" or "2008-1-5". A
             // value such as "01-05" never matches.
-            string nomalHoliday = month + "-" + date.Day;
-            string specialHoliday = date.Year + "-" + nomalHoliday;
+            string normalHoliday = month + "-" + date.Day;
+            string specialHoliday = date.Year + "-" + normalHoliday;
             foreach (string str in this.Holidays )
             {
-                if (nomalHoliday == str)
+                if (normalHoliday == str)
                 {
                     return true;
                 }
