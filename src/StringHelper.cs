@@ -144,14 +144,14 @@ namespace H
             // gives "abc...", and "abcde" stays as it is.
             if (src.Length > maxLength)
             {
-                int getneleng = maxLength - replaceString.Length;
+                int keepLength = maxLength - replaceString.Length;
                 // When the marker alone is at least maxLength the result is just the marker, which
                 // can exceed maxLength.
-                if (getneleng <= 0)
+                if (keepLength <= 0)
                 {
-                    getneleng = 0;
+                    keepLength = 0;
                 }
-                return src.Substring(0, getneleng).ToString() + replaceString;
+                return src.Substring(0, keepLength) + replaceString;
             }
             return src;
         }
@@ -168,12 +168,12 @@ namespace H
             if (src.Length > maxLength)
             {
                 // Keeps the tail; e.g. "abcdefgh", 6, "..." skips 5 characters and gives "...fgh".
-                int getneleng = src.Length - maxLength + replaceString.Length;
-                if (getneleng <= 0)
+                int skipLength = src.Length - maxLength + replaceString.Length;
+                if (skipLength <= 0)
                 {
-                    getneleng = 0;
+                    skipLength = 0;
                 }
-                return replaceString + src.Substring(getneleng);
+                return replaceString + src.Substring(skipLength);
             }
             return src;
         }
@@ -189,8 +189,8 @@ namespace H
             List<string> res = new List<string>();
             // StringSplitOptions.None keeps empty pieces, so "a,,b" split on "," yields three
             // items.
-            string[] strers = str.Split(new string[] { strSpli }, StringSplitOptions.None);
-            res.AddRange(strers);
+            string[] pieces = str.Split(new string[] { strSpli }, StringSplitOptions.None);
+            res.AddRange(pieces);
             return res;
         }
 
@@ -203,12 +203,11 @@ namespace H
         /// <returns></returns>
         public static string SplitStringOf(string spsrc, string opstring, int maxleng)
         {
-            string src = spsrc.ToString();
-            int len = src.Length;
+            int len = spsrc.Length;
 
             if (len <= maxleng)
             {
-                return spsrc.ToString();
+                return spsrc;
             }
             else
             {
@@ -226,16 +225,16 @@ namespace H
                 {
                     if (leftnum != 0 && i == 0)
                     {
-                        res.Append(src.Substring(0, leftnum))
+                        res.Append(spsrc.Substring(0, leftnum))
                             .Append(opstring);
                     }
                     if (i == count - 1)
                     {
-                        res.Append(src.Substring(i * maxleng + leftnum, maxleng));
+                        res.Append(spsrc.Substring(i * maxleng + leftnum, maxleng));
                     }
                     else
                     {
-                        res.Append(src.Substring(i * maxleng + leftnum, maxleng))
+                        res.Append(spsrc.Substring(i * maxleng + leftnum, maxleng))
                             .Append(opstring);
                     }
 
@@ -253,12 +252,11 @@ namespace H
         /// <returns></returns>
         public static string SplitString(string spsrc, string opstring, int maxleng)
         {
-            string src = spsrc.ToString();
-            int len = src.Length;
+            int len = spsrc.Length;
 
             if (len <= maxleng)
             {
-                return spsrc.ToString();
+                return spsrc;
             }
             else
             {
@@ -278,17 +276,17 @@ namespace H
                     {
                         if (leftnum == 0)
                         {
-                            res.Append(src.Substring(i * maxleng, maxleng));
+                            res.Append(spsrc.Substring(i * maxleng, maxleng));
                         }
                         else
                         {
-                            res.Append(src.Substring(i * maxleng, leftnum));
+                            res.Append(spsrc.Substring(i * maxleng, leftnum));
                         }
 
                     }
                     else
                     {
-                        res.Append(src.Substring(i * maxleng, maxleng))
+                        res.Append(spsrc.Substring(i * maxleng, maxleng))
                             .Append(opstring);
                     }
 
