@@ -73,9 +73,9 @@ namespace H
             {
                 return;
             }
-            T temo = array[selectIndex];
+            T temp = array[selectIndex];
             array[selectIndex] = array[newIndex];
-            array[newIndex] = temo;
+            array[newIndex] = temp;
 
         }
 
@@ -98,13 +98,12 @@ namespace H
             // order is equally likely.
             for (int i = len - 1; i > 0; i--)
             {
-                int ad = i;
-                int bd = RandomHelper.Next(0, i + 1);
+                int j = RandomHelper.Next(0, i + 1);
 
 
-                T tmp = array[ad];
-                array[ad] = array[bd];
-                array[bd] = tmp;
+                T tmp = array[i];
+                array[i] = array[j];
+                array[j] = tmp;
             }
         }
 
@@ -285,7 +284,7 @@ namespace H
         /// <returns></returns>
         public static int[] Next(int minValue, int maxValue, int resultArrayLeng, params int[] notNums)
         {
-            int[] reslut = new int[resultArrayLeng];
+            int[] result = new int[resultArrayLeng];
             // Sorts the caller's array in place; the order of notNums changes after the call.
             Array.Sort(notNums);
             int[] inRange = notNums.Where(n => n >= minValue && n < maxValue).Distinct().ToArray();
@@ -293,16 +292,16 @@ namespace H
             {
                 // The value is drawn from the range less the excluded numbers in it, then moved up
                 // past each excluded number at or below it, so every other number is equally likely.
-                reslut[j] = Next(minValue, maxValue - inRange.Length);
+                result[j] = Next(minValue, maxValue - inRange.Length);
                 foreach (int notNum in inRange)
                 {
-                    if (notNum <= reslut[j])
+                    if (notNum <= result[j])
                     {
-                        reslut[j]++;
+                        result[j]++;
                     }
                 }
             }
-            return reslut;
+            return result;
 
         }
 
