@@ -20,7 +20,7 @@ namespace H
             {
                 return null;
             }
-            var dictionary2 = new Dictionary<string, object>();
+            var result = new Dictionary<string, object>();
             // Reads public properties of any object, e.g. an anonymous type new { Id = 1 } gives
             // {"Id": 1}; indexers are skipped. A type that hides a base property with new has two
             // same-named properties and Add throws.
@@ -29,9 +29,9 @@ namespace H
             for (int i = 0; i < lens; i++)
             {
                 if (pinfos[i].GetIndexParameters().Length > 0) continue;
-                dictionary2.Add(pinfos[i].Name, pinfos[i].GetValue(dictionary, null));
+                result.Add(pinfos[i].Name, pinfos[i].GetValue(dictionary, null));
             }
-            return dictionary2;
+            return result;
         }
 
         /// <summary>
@@ -47,15 +47,15 @@ namespace H
             }
             // OrderedDictionary keeps the order GetProperties returns, which the runtime does not
             // guarantee to be declaration order. Indexers are skipped.
-            var dictionary2 = new OrderedDictionary();
+            var result = new OrderedDictionary();
             var pinfos = dictionary.GetType().GetProperties();
             var lens = pinfos.Length;
             for (int i = 0; i < lens; i++)
             {
                 if (pinfos[i].GetIndexParameters().Length > 0) continue;
-                dictionary2.Add(pinfos[i].Name, pinfos[i].GetValue(dictionary, null));
+                result.Add(pinfos[i].Name, pinfos[i].GetValue(dictionary, null));
             }
-            return dictionary2;
+            return result;
         
         }
     }

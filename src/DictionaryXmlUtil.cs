@@ -141,11 +141,11 @@ namespace H
         private static void SetDataSetValue(Dictionary<string, string> dictionnary, DataTable tb)
         {
             DataRow row;
-            foreach (KeyValuePair<string, string> pari in dictionnary)
+            foreach (KeyValuePair<string, string> pair in dictionnary)
             {
                 row = tb.NewRow();
-                row[KEY] = pari.Key;
-                row[VALUE] = pari.Value;
+                row[KEY] = pair.Key;
+                row[VALUE] = pair.Value;
                 tb.Rows.Add(row);
             }
         }
