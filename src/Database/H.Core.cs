@@ -112,8 +112,7 @@ namespace H.Database
             DataTable baseTable = inputDataTable.Clone();
             lock (baseTable)
             {
-                int allRow;
-                allRow = inputDataTable.Rows.Count;
+                int allRow = inputDataTable.Rows.Count;
                 // A negative end or one past the last row is clamped to the last row index. With
                 // 10 rows, maxRecords 50 becomes 9.
                 if (!(maxRecords > -1 && maxRecords < allRow))
@@ -130,8 +129,7 @@ namespace H.Database
                 // page.
                 for (loop = startRecords, index = 0; loop <= maxRecords; loop += recordsLong, index++)
                 {
-                    DataTable newTable = new DataTable();
-                    newTable = baseTable.Clone();
+                    DataTable newTable = baseTable.Clone();
                     // Pages are named Table0, Table1, ... in order, and callers can look them up
                     // by these names.
                     newTable.TableName = "Table" + index.ToString();
@@ -729,21 +727,20 @@ namespace H.Database
             }
             for (int loop = 0; loop < src.Rows.Count; loop++)
             {
-                DataRow r2 = result.NewRow();
-                // The flag is true when the key is not yet present, so each distinct key gets
-                // exactly one row, in first-seen order.
-                bool isExist = true;
-                foreach (DataRow r3 in result.Rows)
+                DataRow newRow = result.NewRow();
+                // Each distinct key gets exactly one row, in first-seen order.
+                bool isNewKey = true;
+                foreach (DataRow existingRow in result.Rows)
                 {
-                    if (r3[crossTableFirstColumnName].ToString() == src.Rows[loop][crossTableFirstColumnName].ToString())
+                    if (existingRow[crossTableFirstColumnName].ToString() == src.Rows[loop][crossTableFirstColumnName].ToString())
                     {
-                        isExist = false;
+                        isNewKey = false;
                     }
                 }
-                if (isExist)
+                if (isNewKey)
                 {
-                    r2[crossTableFirstColumnName] = src.Rows[loop][crossTableFirstColumnName];
-                    result.Rows.Add(r2.ItemArray);
+                    newRow[crossTableFirstColumnName] = src.Rows[loop][crossTableFirstColumnName];
+                    result.Rows.Add(newRow.ItemArray);
                 }
             }
             return result;
