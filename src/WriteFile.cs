@@ -9,8 +9,8 @@ namespace H
     /// </summary>
     public class WriteFile : IDisposable
     {
-        ManualResetEvent _are;
-        long _s_count;
+        ManualResetEvent _writesDone;
+        long _pendingCount;
 
         /// <summary>
         /// 初始值
@@ -19,8 +19,8 @@ namespace H
         {
             // The event starts signalled, so End returns at once when nothing has been written;
             // waiting does not reset it, so End can be called again.
-            _are = new ManualResetEvent(true);
-            _s_count = 0;
+            _writesDone = new ManualResetEvent(true);
+            _pendingCount = 0;
         }
 
         /// <summary>
@@ -44,18 +44,18 @@ namespace H
         {
             // The count is raised before the thread starts so End cannot see zero while a write is
             // still pending.
-            Interlocked.Increment(ref _s_count);
+            Interlocked.Increment(ref _pendingCount);
             Thread th = new Thread(new ParameterizedThreadStart(delegate(object obj)
             {
-                MyAction action = new MyAction(()=> { lock (_are) { CreateDirectory(path); File.AppendAllText(path, content); } });
+                MyAction action = new MyAction(()=> { lock (_writesDone) { CreateDirectory(path); File.AppendAllText(path, content); } });
                 action.BeginInvoke(new AsyncCallback(WriteFileDone), Thread.CurrentThread);
-            })) { Name = path, IsBackground = true };;
+            })) { Name = path, IsBackground = true };
             // Cleared for every new write; only the completion that brings the count back to zero
             // sets it again. The lock keeps a completion from setting it between the count and
             // this reset.
             lock (this)
             {
-                _are.Reset();
+                _writesDone.Reset();
             }
             th.Start();
         }
@@ -98,10 +98,10 @@ namespace H
             // Only the completion that brings the count to 0 releases End.
             lock (this)
             {
-                Interlocked.Decrement(ref _s_count);
-                if (Interlocked.Read(ref _s_count) == 0)
+                Interlocked.Decrement(ref _pendingCount);
+                if (Interlocked.Read(ref _pendingCount) == 0)
                 {
-                    _are.Set();
+                    _writesDone.Set();
                 }
             }
         }
@@ -111,18 +111,18 @@ namespace H
         /// </summary>
         public void End() 
         {
-            if (_are == null)
+            if (_writesDone == null)
             {
                 return;
             }
-            _are.WaitOne();
+            _writesDone.WaitOne();
         }
 
         public void Dispose()
         {
-            if (_are != null)
+            if (_writesDone != null)
             {
-                _are.Close();
+                _writesDone.Close();
             }
         }
     }
