@@ -57,7 +57,7 @@ namespace H
         {
             // Relies on each matching node carrying an attribute named exactly "Key"; attribute
             // lookup on the reader is case-sensitive even though node names are not.
-            string[] getValueKeys = new string[] { "Key", attrbuteName };
+            string[] getValueKeys = new string[] { ConfigConst.Key, attrbuteName };
             List<string[]> kvlists = GetAttrbuteValues(nodeName, getValueKeys);
             foreach (string[] item in kvlists)
             {
@@ -349,7 +349,6 @@ namespace H
         {
             XmlTextReader reader = new XmlTextReader(this._ConfigInputUri);
             reader.XmlResolver = null;
-            List<string> res = new List<string>();
             while (reader.Read())
             {
 
@@ -495,7 +494,7 @@ namespace H
 
         public void Dispose()
         {
-            // Only clears the path; readers left open by early returns are not closed here.
+            // Only clears the path.
             this._ConfigInputUri = null;
         }
     }
