@@ -1068,10 +1068,6 @@ namespace H
             {
                 return null;
             }
-            // This instance is used only for its runtime type. Parameters are created separately
-            // for each pair.
-            TDataParameter parameterTypes = Activator.CreateInstance<TDataParameter>();
-            Type parameterType = parameterTypes.GetType();
             List<TDataParameter> parameterList = new List<TDataParameter>();
             foreach (KeyValuePair<string, object> parameterPair in parametersNameAndValueDictionary)
             {
@@ -1080,8 +1076,6 @@ namespace H
                 // dictionary.
                 if (!string.IsNullOrEmpty(parameterName))
                 {
-                    // The value is already a string, so this call leaves it unchanged.
-                    parameterName = Convert.ToString(parameterName, System.Globalization.CultureInfo.InvariantCulture);
                     TDataParameter parameter = Activator.CreateInstance<TDataParameter>();
                     parameter.GetType().GetProperty("ParameterName").SetValue(parameter, parameterName, null);
                     // A null value is assigned as DBNull.Value.
@@ -1150,7 +1144,6 @@ namespace H
                 // Entries with a null or empty name are dropped.
                 if (!string.IsNullOrEmpty(parameterName))
                 {
-                    parameterName = Convert.ToString(parameterName, System.Globalization.CultureInfo.InvariantCulture);
                     SqlParameter parameter = new SqlParameter();
                     parameter.ParameterName = parameterName;
                     // Values are passed through unchanged, except that a null becomes DBNull.Value.
