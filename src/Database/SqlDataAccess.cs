@@ -47,8 +47,6 @@ namespace H.Database
             }
             set
             {
-                // The SqlConnection built here is replaced on the very next line and never used.
-                if (_Connection == null) _Connection = new SqlConnection();
                 _Connection = value;
             }
         }
