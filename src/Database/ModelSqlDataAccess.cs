@@ -75,9 +75,9 @@ namespace H.Database
             string sql = ModelSqlHelper.GetInsertSql<TModel>(propertiesNameAndValue);
             SqlParameter[] parameters = ModelSqlHelper.GetParameters(propertiesNameAndValue);
 
-            int s = this.SqlDataAccess.ExecuteNonQuery(sql, parameters);
+            int affectedRows = this.SqlDataAccess.ExecuteNonQuery(sql, parameters);
 
-            if (s != -1)
+            if (affectedRows != -1)
             {
                 return true;
             }
@@ -94,9 +94,9 @@ namespace H.Database
             string sql = ModelSqlHelper.GetUpdateSql<TModel>(targetPropertiesNameAndValue, changePropertiesNameAndValue);
             SqlParameter[] parameters = ModelSqlHelper.GetParameters(new object[] { targetPropertiesNameAndValue, changePropertiesNameAndValue });
 
-            int s = this.SqlDataAccess.ExecuteNonQuery(sql, parameters);
+            int affectedRows = this.SqlDataAccess.ExecuteNonQuery(sql, parameters);
 
-            if (s != -1)
+            if (affectedRows != -1)
             {
                 return true;
             }
@@ -112,9 +112,9 @@ namespace H.Database
             string sql = ModelSqlHelper.GetRemoveSql<TModel>(targetPropertiesNameAndValue);
             SqlParameter[] parameters = ModelSqlHelper.GetParameters(targetPropertiesNameAndValue);
 
-            int s = this.SqlDataAccess.ExecuteNonQuery(sql, parameters);
+            int affectedRows = this.SqlDataAccess.ExecuteNonQuery(sql, parameters);
 
-            if (s != -1)
+            if (affectedRows != -1)
             {
                 return true;
             }
@@ -151,9 +151,9 @@ namespace H.Database
             string sql = ModelSqlHelper.GetInsertSql<TModel>(propertiesNameAndValue);
             SqlParameter[] parameters = ModelSqlHelper.GetParameters(propertiesNameAndValue);
 
-            int s = DA.ExecuteNonQuery(sql, parameters);
+            int affectedRows = DA.ExecuteNonQuery(sql, parameters);
 
-            if (s != -1)
+            if (affectedRows != -1)
             {
                 return true;
             }
@@ -166,9 +166,9 @@ namespace H.Database
             string sql = ModelSqlHelper.GetUpdateSql<TModel>(targetPropertiesNameAndValue, changePropertiesNameAndValue);
             SqlParameter[] parameters = ModelSqlHelper.GetParameters(new object[] { targetPropertiesNameAndValue, changePropertiesNameAndValue });
 
-            int s = DA.ExecuteNonQuery(sql, parameters);
+            int affectedRows = DA.ExecuteNonQuery(sql, parameters);
 
-            if (s != -1)
+            if (affectedRows != -1)
             {
                 return true;
             }
@@ -181,9 +181,9 @@ namespace H.Database
             string sql = ModelSqlHelper.GetRemoveSql<TModel>(targetPropertiesNameAndValue);
             SqlParameter[] parameters = ModelSqlHelper.GetParameters(targetPropertiesNameAndValue);
 
-            int s = DA.ExecuteNonQuery(sql, parameters);
+            int affectedRows = DA.ExecuteNonQuery(sql, parameters);
 
-            if (s != -1)
+            if (affectedRows != -1)
             {
                 return true;
             }
