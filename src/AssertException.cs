@@ -43,7 +43,7 @@ namespace H
             {
                 // Any error during the write is swallowed, so a logging failure never replaces the
                 // exception being built. End and Dispose always run.
-                handler.BeginWrite(GetPath(), GetExceptionFileCotents(msg, innerException));
+                handler.BeginWrite(GetPath(), GetExceptionFileContents(msg, innerException));
             }
             catch { }
             finally
@@ -92,7 +92,7 @@ namespace H
         /// <param name="msg">异常消息</param>
         /// <param name="innerException">源异常</param>
         /// <returns></returns>
-        private static string GetExceptionFileCotents(string msg, Exception innerException)
+        private static string GetExceptionFileContents(string msg, Exception innerException)
         {
             StringBuilder str = new StringBuilder();
             str.AppendLine(msg);
