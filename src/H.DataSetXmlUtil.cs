@@ -103,8 +103,6 @@ namespace H
             if (string.IsNullOrEmpty(valueItemName))
                 return;
 
-            column.ColumnMapping = MappingType.Attribute;
-
             // The value item becomes the element's text. A table takes a text column only when it
             // has no element columns, so the table's other columns become attributes first.
             if (valueItemName.Trim() == column.ColumnName.Trim())
