@@ -58,8 +58,7 @@ namespace H
         {
             // A missing key returns an empty string rather than throwing, so a missing key and an
             // empty stored value look the same.
-            bool v = HasKey(sources, key);
-            if (v == false)
+            if (!HasKey(sources, key))
             {
                 return string.Empty;
             }
