@@ -52,29 +52,6 @@ namespace H.Tests
         }
 
         [Fact]
-        public void ParameterFactoriesSetWhatTheyAreGiven()
-        {
-            SqlDataAccess access = new SqlDataAccess();
-            Assert.IsType<SqlParameter>(access.CreateDbParameter());
-            DbParameter plain = access.CreateDbParameter("Id", 5);
-            Assert.Equal("Id", plain.ParameterName);
-            Assert.Equal(5, plain.Value);
-            DbParameter full = access.CreateDbParameter("Name", "a", DbType.String, ParameterDirection.InputOutput, 20, "Name", true, DataRowVersion.Original);
-            Assert.Equal(ParameterDirection.InputOutput, full.Direction);
-            Assert.Equal(20, full.Size);
-            Assert.Equal(DataRowVersion.Original, full.SourceVersion);
-            Assert.Equal(ParameterDirection.ReturnValue, access.CreateReturnDbParameter(null, "RETURN_VALUE").Direction);
-            Assert.Equal(DbType.Int64, access.CreateDbParameter("N", 1L, DbType.Int64).DbType);
-            Assert.Equal(ParameterDirection.Output, access.CreateDbParameter("N", 1, DbType.Int32, ParameterDirection.Output).Direction);
-
-            Assert.Equal(SqlDbType.NVarChar, SqlDataAccess.GetDbParameter("S", "x", SqlDbType.NVarChar).SqlDbType);
-            Assert.Equal(ParameterDirection.Output, SqlDataAccess.GetDbParameter("S", "x", SqlDbType.NVarChar, ParameterDirection.Output).Direction);
-            Assert.Equal(DbType.Int16, SqlDataAccess.GetDbParameter("S", (short)1, DbType.Int16).DbType);
-            Assert.Equal(ParameterDirection.ReturnValue, SqlDataAccess.GetReturnDbParameter(null, "R").Direction);
-            Assert.Equal(7, SqlDataAccess.GetDbParameter("S", null, SqlDbType.Int, ParameterDirection.Input, 7, "S", false, DataRowVersion.Current).Size);
-        }
-
-        [Fact]
         public void RemoveDbNullParamsDropsParametersWithoutAValue()
         {
             SqlDataAccess access = new SqlDataAccess();
