@@ -184,7 +184,8 @@ namespace H
             System.Xml.XmlDocument xmlDocument = new XmlDocument();
             DataTable tbResult = new DataTable(nodeName);
             bool isCreated = false;
-            // ReadNode leaves the reader on the node after the element, so only the other branch reads on.
+            // ReadNode leaves the reader on the node after the element, so only the other branch
+            // reads on.
             while (!reader.EOF)
             {
                 if (reader.HasAttributes && reader.Name.Trim().ToLower().Equals(nodeName.ToLower(), StringComparison))
